@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using System.Web;
 using System.Web.Services;
 using Valnelin.SpreadsheetWEB.Framework.Entities;
@@ -203,9 +204,9 @@ namespace SpreadsheetWebIO
                             if (double.TryParse(arrMergedSavingCell[iColCount], out dCurrentValue))
                             {
                                 if (operation == OperationTypes.Max)
-                                    finalDataList[iColCount] = (finalDataList[iColCount] > dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
+                                    finalDataList[iColCount] = (iRowCount == 0 || finalDataList[iColCount] < dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
                                 else if (operation == OperationTypes.Min)
-                                    finalDataList[iColCount] = (finalDataList[iColCount] < dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
+                                    finalDataList[iColCount] = (iRowCount == 0 || finalDataList[iColCount] > dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
                                 else
                                     finalDataList[iColCount] += dCurrentValue;
                             }
