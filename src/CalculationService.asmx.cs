@@ -188,7 +188,8 @@ namespace SpreadsheetWebIO
                             return finalDataList;
                         }
 
-                        if (iRowCount == 0)
+                        bool bFirstRow = finalDataList.Count == 0;
+                        if (bFirstRow)
                         {
                             for (int iColCount = 0; iColCount < mergedSavingCells.ToArray().Length; iColCount++)
                             {
@@ -204,9 +205,9 @@ namespace SpreadsheetWebIO
                             if (double.TryParse(arrMergedSavingCell[iColCount], out dCurrentValue))
                             {
                                 if (operation == OperationTypes.Max)
-                                    finalDataList[iColCount] = (iRowCount == 0 || finalDataList[iColCount] < dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
+                                    finalDataList[iColCount] = (bFirstRow || finalDataList[iColCount] < dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
                                 else if (operation == OperationTypes.Min)
-                                    finalDataList[iColCount] = (iRowCount == 0 || finalDataList[iColCount] > dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
+                                    finalDataList[iColCount] = (bFirstRow || finalDataList[iColCount] > dCurrentValue) ? dCurrentValue : finalDataList[iColCount];
                                 else
                                     finalDataList[iColCount] += dCurrentValue;
                             }
@@ -232,7 +233,7 @@ namespace SpreadsheetWebIO
             try
             {
                 Valnelin.SpreadsheetWEB.Framework.Shared.Users gg = new Valnelin.SpreadsheetWEB.Framework.Shared.Users();
-                System.Data.IDataReader reader = new Valnelin.SpreadsheetWEB.Framework.Shared.Users().GetSingleUserByUserNamePassword(username, password);
+                System.Data.IDataReader reader = gg.GetSingleUserByUserNamePassword(username, password);
                 if (reader.Read())
                 {
                     auth = true;

@@ -22,7 +22,7 @@ namespace SpreadsheetWebIO
                 string configItem = ConfigManager.Instance().GetSingleConfigItem(ConfigManager.ConfigItemSection.App, "RemotingServers").ConfigValue;
                 if (String.IsNullOrEmpty(configItem))
                     Logger.Log(new pException("Remoting server is empty"));
-                return configItem.Split(';');
+                return (configItem ?? "").Split(';');
             }
         }
 
@@ -112,8 +112,7 @@ namespace SpreadsheetWebIO
             for (int retryCount = 0; retryCount <= 2; retryCount++)
             {
                 // get next alive server - try all servers
-                intLastServerIndex++;
-                int index = intLastServerIndex % SpreadSheetServers.Length;
+                int index = Interlocked.Increment(ref intLastServerIndex) % SpreadSheetServers.Length;
                 for (int i = 0; i < SpreadSheetServers.Length; i++)
                 {
                     if (IsAlive(SpreadSheetServers[index]))

@@ -55,6 +55,22 @@ namespace SpreadsheetWebIO.Tests
         }
 
         [Fact]
+        public void GetAggregatedData_StartsFromTheFirstRecordThatHoldsTheField()
+        {
+            ServiceFixture.Execute("INSERT INTO Records VALUES (4, 2, 'admin'), (5, 2, 'admin'); INSERT INTO RecordValues VALUES (5, 'Cells', " +
+                "'<MergedSavingCells><Cells><MergedSavingCell><Value>7</Value></MergedSavingCell></Cells></MergedSavingCells>')");
+            try
+            {
+                SafeCredential info = new SafeCredential { ApplicationId = "2", Username = "admin", Password = "admin-pass" };
+                Assert.Equal(new[] { 7.0 }, new CalculationService().GetAggregatedData(info, "Cells", OperationTypes.Min));
+            }
+            finally
+            {
+                ServiceFixture.Execute("DELETE FROM RecordValues WHERE intRecordId > 3; DELETE FROM Records WHERE intRecordId > 3");
+            }
+        }
+
+        [Fact]
         public void WrongPassword_GivesEmptyLists()
         {
             SafeCredential wrong = new SafeCredential { ApplicationId = "1", Username = "admin", Password = "wrong" };
