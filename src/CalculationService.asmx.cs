@@ -232,8 +232,8 @@ namespace SpreadsheetWebIO
             ownData = true;
             try
             {
-                Valnelin.SpreadsheetWEB.Framework.Shared.Users gg = new Valnelin.SpreadsheetWEB.Framework.Shared.Users();
-                System.Data.IDataReader reader = gg.GetSingleUserByUserNamePassword(username, password);
+                Valnelin.SpreadsheetWEB.Framework.Shared.Users users = new Valnelin.SpreadsheetWEB.Framework.Shared.Users();
+                System.Data.IDataReader reader = users.GetSingleUserByUserNamePassword(username, password);
                 if (reader.Read())
                 {
                     auth = true;
@@ -242,8 +242,8 @@ namespace SpreadsheetWebIO
                         int roleId = -1;
                         if (int.TryParse(reader["intRoleId"].ToString(), out roleId))
                         {
-                            Valnelin.SpreadsheetWEB.Framework.Shared.UserRoles us = new Valnelin.SpreadsheetWEB.Framework.Shared.UserRoles();
-                            var roleReader = us.GetRoleRestrictions(roleId);
+                            Valnelin.SpreadsheetWEB.Framework.Shared.UserRoles userRoles = new Valnelin.SpreadsheetWEB.Framework.Shared.UserRoles();
+                            var roleReader = userRoles.GetRoleRestrictions(roleId);
                             bool viewAllData = false;
                             while (roleReader.Read())
                             {
@@ -253,13 +253,13 @@ namespace SpreadsheetWebIO
                                 }
                             }
                             roleReader.Close();
-                            us.Dispose();
+                            userRoles.Dispose();
                             if (!viewAllData) ownData = false;
                         }
                     }
                 }
                 reader.Close();
-                gg.Dispose();
+                users.Dispose();
             }
             catch
             { }
