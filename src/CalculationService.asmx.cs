@@ -182,7 +182,7 @@ namespace SpreadsheetWebIO
 
                             for (int iColCount = 0; iColCount < mergedSavingCells.ToArray().Length; iColCount++)
                             {
-                                finalDataList.Add(Convert.ToDouble(rowCounter));
+                                finalDataList.Add(rowCounter);
                             }
 
                             return finalDataList;
@@ -193,7 +193,7 @@ namespace SpreadsheetWebIO
                         {
                             for (int iColCount = 0; iColCount < mergedSavingCells.ToArray().Length; iColCount++)
                             {
-                                finalDataList.Add(Convert.ToDouble(0));
+                                finalDataList.Add(0);
                             }
                         }
 
