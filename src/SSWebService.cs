@@ -191,23 +191,23 @@ namespace SpreadsheetWebIO
         {
             Applications apps = new Valnelin.SpreadsheetWEB.Framework.Shared.Applications();
 
-            ApplicationEntity _ssWebApplication = apps.GetApplicationShortInfoByApplicationKey(strAppKey);
+            ApplicationEntity appEnt = apps.GetApplicationShortInfoByApplicationKey(strAppKey);
 
-            if (_ssWebApplication == null)
+            if (appEnt == null)
             {
                 return null;
             }
-            else if (!_ssWebApplication.ApplicationStatus)
+            else if (!appEnt.ApplicationStatus)
             {
                 return null;
             }
             else
             {
                 SpreadSheetManager manager = new SpreadSheetManager();
-                string remoteServer = manager.GetAvailableServer("", "", _ssWebApplication.ApplicationId);
+                string remoteServer = manager.GetAvailableServer("", "", appEnt.ApplicationId);
                 using (var service = this.GetSpreadSheetService(remoteServer))
                 {
-                    return service.GetNames(_ssWebApplication.ApplicationId);
+                    return service.GetNames(appEnt.ApplicationId);
                 }
             }
         }
