@@ -1,4 +1,4 @@
-// Plays the host's part for the calls that extension code makes: runs the four SSWebEngine jobs
+// Plays the host's part for the calls that extension code makes: makes the four SSWebEngine calls
 // against the calculation server stand-in and the database that start.sh runs, and prints the answers.
 using System;
 using System.Collections.Generic;
